@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Computer opponent: spawns units on one repeating timer and casts spells on another.

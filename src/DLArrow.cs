@@ -53,6 +53,7 @@ public class DLArrow : MonoBehaviour
                 }
                 
                 Destroy(gameObject);
+                return;
             }
         }
 
@@ -61,7 +62,7 @@ public class DLArrow : MonoBehaviour
             targetPos += torchVariance;
         }
 
-        Vector3 targetDir = (targetPos - transform.position);
+        Vector3 targetDir = (targetPos - currentPosition);
         // currentPosition runs in a straight line toward the target; the arc is added only to the
         // displayed position.
         currentPosition = currentPosition + (targetDir.normalized * arrowSpeed * Time.deltaTime);
