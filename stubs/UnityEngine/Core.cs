@@ -348,7 +348,7 @@ namespace UnityEngine
         }
 
         // Sends a message by name, private methods too; an exception is logged, as the engine does.
-        public static void Call(Object p_target, string p_method)
+        internal static void Call(Object p_target, string p_method)
         {
             Type type = p_target.GetType();
             if (!methods.TryGetValue((type, p_method), out MethodInfo method))
