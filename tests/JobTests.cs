@@ -210,7 +210,7 @@ public class JobTests : Play
     }
 
     [Fact]
-    public void UnitsTorchTowersAndTheMainBase()
+    public void UnitsTorchEnemyTowersInRange()
     {
         Battle();
         DLTowers tower = Get<DLTowers>("EnemyBaseTower");

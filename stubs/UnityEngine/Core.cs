@@ -382,13 +382,7 @@ namespace UnityEngine
             copy.activeSelf = p_original.activeSelf;
             p_map[p_original] = copy;
             p_map[p_original.transform] = copy.transform;
-            foreach (Component c in p_original.components.Skip(1))
-            {
-                Component added = (Component)Activator.CreateInstance(c.GetType());
-                added.gameObject = copy;
-                copy.components.Add(added);
-                p_map[c] = added;
-            }
+            foreach (Component c in p_original.components.Skip(1)) p_map[c] = copy.AddComponent(c.GetType());
             foreach (Transform child in p_original.transform) Copy(child.gameObject, p_map).transform.SetParent(copy.transform, false);
             return copy;
         }
