@@ -223,7 +223,6 @@ public static class Scenes
         DLBuilding holySite = Node("HolySite", 0, 0, 8).AddComponent<DLBuilding>();
         holySite.checkPoint = holySite.transform;
         holySite.radiusToCheck = 2;
-        holySite.pointSpeed = 300;
         holySite.checkLayers = playerMask | enemyMask;
         holySite.athensFlag = Flag("HolySiteAthensFlag", holySite.transform);
         holySite.spartaFlag = Flag("HolySiteSpartaFlag", holySite.transform);
@@ -233,7 +232,6 @@ public static class Scenes
         holySite.bonusAttack = 2;
         DLMine mine = Node("Mine", 0, 0, -8).AddComponent<DLMine>();
         mine.checkPoint = mine.transform;
-        mine.pointSpeed = 300;
         mine.checkLayers = playerMask | enemyMask;
         mine.athensFlag = Flag("MineAthensFlag", mine.transform);
         mine.spartaFlag = Flag("MineSpartaFlag", mine.transform);

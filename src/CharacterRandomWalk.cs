@@ -47,7 +47,8 @@ public class CharacterRandomWalk : MonoBehaviour
         }
 
         //destination reached, stop and wait for a bit
-        if (agent.remainingDistance < .3f && !agent.isStopped)
+        // A path still being found has no remaining distance yet.
+        if (!agent.pathPending && agent.remainingDistance < .3f && !agent.isStopped)
         {
             // The !isStopped check makes this run once per arrival instead of every frame.
             agent.isStopped = true;

@@ -95,7 +95,8 @@ public class DLAI : MonoBehaviour
         if (coolDownTime[nextSpawnInt] > 0) return;
 
         if (nextSpawn.GetComponent<DLPlayerUnits>().unitCost > DLManager.enemyCurrency) return; //not enough money
-        // The cost is paid once per card, even if the population cap lets fewer or no units spawn.
+        if (manager.enemyPopulation >= manager.maxPopulation) return; //no room for any unit
+        // The cost is paid once per card, even if the population cap lets fewer units spawn.
         DLManager.enemyCurrency -= nextSpawn.GetComponent<DLPlayerUnits>().unitCost; //reduce currency;
 
         //select lane 

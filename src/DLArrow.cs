@@ -8,6 +8,7 @@ public class DLArrow : MonoBehaviour
     public bool isTorch = false;
 
     Transform target;
+    Vector3 targetPosition;
     Vector3 lastPosition;
 
     bool targetSet = false;
@@ -31,7 +32,9 @@ public class DLArrow : MonoBehaviour
         // Nothing moves until SetTarget has run.
         if (!targetSet) return;
 
-        Vector3 targetPos = target.position;
+        // Once the target is destroyed, the arrow flies on to where it last stood.
+        if (target) targetPosition = target.position;
+        Vector3 targetPos = targetPosition;
         // Aims half a unit above the target's pivot.
         targetPos += Vector3.up * 0.5f;
 

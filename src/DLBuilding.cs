@@ -67,8 +67,8 @@ public class DLBuilding : MonoBehaviour
             enemyFlag = athensFlag;
         }
        
-        // Polled every 0.3 s, but each step is scaled by Time.deltaTime, the last frame's length.
-        // At 60 fps one unit adds 10 x 0.0167, about 0.17 points per tick.
+        // Polled every 0.3 s, and each step is scaled by that interval: one unit adds 10 x 0.3,
+        // 3 points per tick, 10 points a second.
         InvokeRepeating("CheckPoints", 0.1f, 0.3f);
     }
 
@@ -88,12 +88,12 @@ public class DLBuilding : MonoBehaviour
                 // to one step.
                 if (playerPoints < 100)
                 {
-                    playerPoints += pointSpeed * Time.deltaTime;
+                    playerPoints += pointSpeed * 0.3f;
                 }
 
                 if (enemyPoints > 0)
                 {
-                    enemyPoints -= pointSpeed * Time.deltaTime;
+                    enemyPoints -= pointSpeed * 0.3f;
                 }
             }
 
@@ -101,12 +101,12 @@ public class DLBuilding : MonoBehaviour
             {
                 if (enemyPoints < 100)
                 {
-                    enemyPoints += pointSpeed * Time.deltaTime;
+                    enemyPoints += pointSpeed * 0.3f;
                 }
 
                 if (playerPoints > 0)
                 {
-                    playerPoints -= pointSpeed * Time.deltaTime;
+                    playerPoints -= pointSpeed * 0.3f;
                 }
             }
         }

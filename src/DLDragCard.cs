@@ -325,8 +325,8 @@ public class DLDragCard : MonoBehaviour
     void SpawnUnit()
     {
         // The full cost is charged even when the population cap lets fewer than unitsCount units
-        // spawn.
-        if (manager.currency >= cost)
+        // spawn, but nothing when the cap is already reached.
+        if (manager.currency >= cost && manager.playerPopulation < manager.maxPopulation)
         {
             manager.currency -= cost;
 

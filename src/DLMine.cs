@@ -43,18 +43,18 @@ public class DLMine : MonoBehaviour
                 // The cap is checked before adding, so points can end slightly above 100 or
                 // slightly below 0.
                 if (playerPoints < 100) 
-                    playerPoints += pointSpeed * Time.deltaTime;
+                    playerPoints += pointSpeed * 0.3f;
 
                 if (enemyPoints > 0)
-                    enemyPoints -= pointSpeed * Time.deltaTime;
+                    enemyPoints -= pointSpeed * 0.3f;
             }
             if (cols[i].CompareTag("Enemy"))
             {
                 if (enemyPoints < 100) 
-                    enemyPoints += pointSpeed * Time.deltaTime;
+                    enemyPoints += pointSpeed * 0.3f;
 
                 if(playerPoints > 0)
-                    playerPoints -= pointSpeed * Time.deltaTime;
+                    playerPoints -= pointSpeed * 0.3f;
             }
         }
         SetIndicator();

@@ -78,7 +78,7 @@ public class DLPlayerUnits : MonoBehaviour
         anim.SetBool("attack", target);
         anim.SetBool("torch", targetTower);
 
-        if (!agent.isStopped && !reachedPath && agent.remainingDistance < 0.5f)
+        if (!agent.isStopped && !reachedPath && !agent.pathPending && agent.remainingDistance < 0.5f)
         {
             reachedPath = true;
             foreach (DLTowers tower in towers)

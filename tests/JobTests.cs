@@ -235,7 +235,8 @@ public class JobTests : Play
     {
         Battle();
         DLTowers tower = Get<DLTowers>("EnemyBaseTower");
-        GameObject torch = Object.Instantiate(Get<DLAI>("AI").enemyPrefabSparta[0].GetComponent<DLPlayerUnits>().torch, new Vector3(15, 0, 0), Quaternion.identity);
+        GameObject prefab = Get<DLAI>("AI").enemyPrefabSparta[0].GetComponent<DLPlayerUnits>().torch;
+        GameObject torch = Object.Instantiate(prefab, new Vector3(15, 0, 0), Quaternion.identity);
         torch.GetComponent<DLArrow>().SetTarget(tower.transform, 10);
         Do("wait 0.6");
         Assert.True(torch.transform.position.y > 2);
@@ -245,6 +246,13 @@ public class JobTests : Play
         Assert.Contains(Engine.Objects, g => g.name == "HitEffect(Clone)");
         Do("wait 1");
         Assert.DoesNotContain(Engine.Objects, g => g.name == "HitEffect(Clone)");
+
+        // A torch whose tower falls on the way flies on to where it stood and is removed.
+        torch = Object.Instantiate(prefab, new Vector3(15, 0, 0), Quaternion.identity);
+        torch.GetComponent<DLArrow>().SetTarget(tower.transform, 10);
+        Object.Destroy(tower.gameObject);
+        Do("wait 2");
+        Assert.False(torch);
     }
 
     [Fact]
@@ -269,7 +277,7 @@ public class JobTests : Play
     {
         Battle();
         DLPlayerUnits unit = Dummy(false, 0, 8);
-        Do("wait 2");
+        Do("wait 6");
         Assert.True(Active("HolySiteAthensFlag"));
         Assert.False(Active("HolySiteSpartaFlag"));
         Do("wait 0.1");
@@ -284,7 +292,7 @@ public class JobTests : Play
     {
         Battle();
         Dummy(true, 0, -8);
-        Do("wait 2");
+        Do("wait 6");
         Assert.True(Active("MineSpartaFlag"));
         Assert.False(Active("MineAthensFlag"));
     }

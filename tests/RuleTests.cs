@@ -32,10 +32,16 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void PopulationCapLimitsSpawnsButNotTheCost()
+    public void PopulationCapLimitsSpawnsAndAFullCapChargesNothing()
     {
         Battle();
         Manager.maxPopulation = 2;
+        Drag("CardHoplite", 700, 300);
+        Do("wait 0.3");
+        Assert.Equal(2, Units(false).Length);
+        Assert.Equal(30, Manager.currency);
+        Manager.income = 0;
+        Do("wait 3.1");
         Drag("CardHoplite", 700, 300);
         Do("wait 0.3");
         Assert.Equal(2, Units(false).Length);
@@ -57,7 +63,7 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void OpponentWaitsForADearUnitAndHonoursCooldowns()
+    public void OpponentWaitsForADearUnitOrRoomAndHonoursCooldowns()
     {
         Battle();
         DLAI ai = Get<DLAI>("AI");
@@ -66,6 +72,13 @@ public class RuleTests : Play
         Do("wait 9");
         Assert.Empty(Units(true));
         Assert.Equal(-1000 + 5 * 9, DLManager.enemyCurrency);
+
+        Manager.enemyPopulation = Manager.maxPopulation;
+        DLManager.enemyCurrency = 1000;
+        Do("wait 9");
+        Assert.Empty(Units(true));
+        Assert.Equal(1000 + 5 * 9, DLManager.enemyCurrency);
+        Manager.enemyPopulation = 0;
 
         DLManager.enemyCurrency = 1000;
         Do("wait 30");

@@ -169,9 +169,11 @@ namespace UnityEngine
             rotation = worldRotation;
         }
 
+        // As in the engine, a destroyed transform can't be read.
         public Vector3 position
         {
-            get => parentTransform ? parentTransform.TransformPoint(localPosition) : localPosition;
+            get => IsDead ? throw new MissingReferenceException("The Transform of '" + name + "' has been destroyed")
+                : parentTransform ? parentTransform.TransformPoint(localPosition) : localPosition;
             set => localPosition = parentTransform ? parentTransform.InverseTransformPoint(value) : value;
         }
 
@@ -195,6 +197,11 @@ namespace UnityEngine
             if (d.sqrMagnitude == 0) return;
             rotation = Quaternion.Euler(-MathF.Asin(d.y / d.magnitude) * Mathf.Rad2Deg, MathF.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0);
         }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string p_message) : base(p_message) { }
     }
 
     // The pivot is always centred, and the anchored position is the local position.

@@ -15,6 +15,8 @@ namespace UnityEngine.AI
         bool hasPath;
 
         public float remainingDistance => hasPath ? Vector3.Distance(transform.position, destination) : 0;
+        // A path is found as soon as it is asked for.
+        public bool pathPending => false;
 
         public bool SetDestination(Vector3 p_target)
         {
