@@ -22,6 +22,8 @@ public class DLBuilding : MonoBehaviour
     public float pointSpeed = 10f;
     public LayerMask checkLayers;
     DLManager manager;
+    // Seconds between checks; each check moves the points by pointSpeed for that long.
+    const float checkInterval = 0.3f;
 
     [Header("Bonus Award")]
     public float bonusHealth;
@@ -69,7 +71,7 @@ public class DLBuilding : MonoBehaviour
        
         // Polled every 0.3 s, and each step is scaled by that interval: one unit adds 10 x 0.3,
         // 3 points per tick, 10 points a second.
-        InvokeRepeating("CheckPoints", 0.1f, 0.3f);
+        InvokeRepeating("CheckPoints", 0.1f, checkInterval);
     }
 
     void CheckPoints()
@@ -88,12 +90,12 @@ public class DLBuilding : MonoBehaviour
                 // to one step.
                 if (playerPoints < 100)
                 {
-                    playerPoints += pointSpeed * 0.3f;
+                    playerPoints += pointSpeed * checkInterval;
                 }
 
                 if (enemyPoints > 0)
                 {
-                    enemyPoints -= pointSpeed * 0.3f;
+                    enemyPoints -= pointSpeed * checkInterval;
                 }
             }
 
@@ -101,12 +103,12 @@ public class DLBuilding : MonoBehaviour
             {
                 if (enemyPoints < 100)
                 {
-                    enemyPoints += pointSpeed * 0.3f;
+                    enemyPoints += pointSpeed * checkInterval;
                 }
 
                 if (playerPoints > 0)
                 {
-                    playerPoints -= pointSpeed * 0.3f;
+                    playerPoints -= pointSpeed * checkInterval;
                 }
             }
         }

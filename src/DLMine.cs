@@ -14,6 +14,8 @@ public class DLMine : MonoBehaviour
     public Transform checkPoint;
     public LayerMask checkLayers;
     private DLManager manager;
+    // Seconds between checks; each check moves the points by pointSpeed for that long.
+    const float checkInterval = 0.3f;
 
     void Start()
     {
@@ -29,7 +31,7 @@ public class DLMine : MonoBehaviour
             enemyFlag = athensFlag;
         }
 
-        InvokeRepeating(nameof(CheckPoints), 0.1f, 0.3f);
+        InvokeRepeating(nameof(CheckPoints), 0.1f, checkInterval);
     }
     void CheckPoints()
     {
@@ -43,18 +45,18 @@ public class DLMine : MonoBehaviour
                 // The cap is checked before adding, so points can end slightly above 100 or
                 // slightly below 0.
                 if (playerPoints < 100) 
-                    playerPoints += pointSpeed * 0.3f;
+                    playerPoints += pointSpeed * checkInterval;
 
                 if (enemyPoints > 0)
-                    enemyPoints -= pointSpeed * 0.3f;
+                    enemyPoints -= pointSpeed * checkInterval;
             }
             if (cols[i].CompareTag("Enemy"))
             {
                 if (enemyPoints < 100) 
-                    enemyPoints += pointSpeed * 0.3f;
+                    enemyPoints += pointSpeed * checkInterval;
 
                 if(playerPoints > 0)
-                    playerPoints -= pointSpeed * 0.3f;
+                    playerPoints -= pointSpeed * checkInterval;
             }
         }
         SetIndicator();
