@@ -56,7 +56,7 @@ public class DLMainMenu : MonoBehaviour
         // DLSoundManager.instance must already exist when this Start runs.
         DLSoundManager.instance.PlayMainMenuMusic();
 
-        LootLocker.Requests.LootLockerSDKManager.StartGuestSession((response) => {
+        LootLockerSDKManager.StartGuestSession((response) => {
             if (response.success)
             {
                 Debug.Log("success");
@@ -116,7 +116,7 @@ public class DLMainMenu : MonoBehaviour
     void HideSideButtons()
     {
         buttonLeaderboard.SetActive(false);
-        buttonPlay.SetActive(false); ;
+        buttonPlay.SetActive(false);
         buttonQuit.SetActive(false);
         buttonCredits.SetActive(false);
         buttonSettings.SetActive(false);
@@ -187,26 +187,24 @@ public class DLMainMenu : MonoBehaviour
     public void GetRank(int p_id)
     {
         DLSoundManager.instance.PlayButtonClick();
-        int _id = p_id;
 
-        // p_id and _id hold the same value.
         if (p_id == 4492)
         {
             leaderboardTitle.text = "The River Crossing";
         }
 
-        if (_id == 4499)
+        if (p_id == 4499)
         {
             leaderboardTitle.text = "Sounion Shores";
         }
 
-        if(_id == 4508)
+        if(p_id == 4508)
         {
             leaderboardTitle.text = "Siege of Athens";
         }
 
         // The menu shows maxScores (10) rows, so entries needs at least 10 elements.
-        LootLockerSDKManager.GetScoreList(_id, maxScores, (response) => {
+        LootLockerSDKManager.GetScoreList(p_id, maxScores, (response) => {
             if (response.success)
             {
                 LootLockerLeaderboardMember[] members = response.items;
