@@ -262,17 +262,15 @@ public class DLDragCard : MonoBehaviour
         image.enabled = true;
         isDragging = false;
 
-        RectTransform rect = transform.GetComponent<RectTransform>();
-
         // The lane comes from whichever panel the last drag step left active.
         if (panelTopPath.activeInHierarchy)
         {
-            firstTargetPosition = new Vector3(topLane.position.x, topLane.position.y, topLane.position.z);
+            firstTargetPosition = topLane.position;
             SpawnUnit();
         }
         else if (panelBottomPath.activeInHierarchy)
         {
-            firstTargetPosition = new Vector3(bottomLane.position.x, bottomLane.position.y, bottomLane.position.z);
+            firstTargetPosition = bottomLane.position;
             SpawnUnit();
         }
 
